@@ -61,10 +61,10 @@ namespace KNmFenvanorCOM.Tests
             object pDataOUT;
             string pStError;
 
-            Assert.Equal(0, servidor.ProgramLogin(new object[] { "admin", "kactus" }, out pDataOUT, out pStError));
-            Assert.Equal(new object[] { "admin", "Administrador", "A" }, (object[])pDataOUT);
             Assert.Equal(1, servidor.ProgramLogin(new object[] { "admin", "mala" }, out pDataOUT, out pStError));
             Assert.Equal("Usuario o clave incorrectos", pStError);
+            Assert.Equal(0, servidor.ProgramLogin(new object[] { "admin", "kactus" }, out pDataOUT, out pStError));
+            Assert.Equal(new object[] { "admin", "Administrador", "A" }, (object[])pDataOUT);
         }
 
         [Fact]
