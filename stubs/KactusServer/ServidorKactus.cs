@@ -41,7 +41,7 @@ namespace KactusServer
         public static ServiceHost Abrir(int puerto)
         {
             ServiceHost host = new ServiceHost(typeof(ServidorKactus));
-            host.AddServiceEndpoint(typeof(IKNmFenvanorWCF), new NetTcpBinding(SecurityMode.None), "net.tcp://localhost:" + puerto + "/IKNmFenvanorWCF");
+            host.AddServiceEndpoint(typeof(IKNmFenvanorWCF), new NetTcpBinding(SecurityMode.Transport), "net.tcp://localhost:" + puerto + "/IKNmFenvanorWCF");
             host.Open();
             return host;
         }
