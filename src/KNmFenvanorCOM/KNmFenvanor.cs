@@ -4,12 +4,6 @@ using System.Runtime.InteropServices;
 using Midas;
 using KactusDiscovery;
 using System.ServiceModel;
-using System;
-using KactusDiscovery;
-using KNmFenvanorBD.ServiceReference;
-using System.ServiceModel;
-using System.Runtime.InteropServices;
-using Midas;
 
 namespace KNmFenvanorBD
 {
