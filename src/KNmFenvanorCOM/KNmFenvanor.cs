@@ -19,8 +19,8 @@ namespace KNmFenvanorBD
         object g_data_in;
         object g_data_out;
         string g_Txterror;
-        string g_valueA;
-        string g_valueB;
+        string g_servidor;
+        string g_puerto;
 
         public KNmFenvanor()
         {
@@ -32,7 +32,7 @@ namespace KNmFenvanorBD
         private void InicializaServer()
         {
 
-            Set_Appserver(g_valueA, g_valueB);
+            Set_Appserver(g_servidor, g_puerto);
 
             if (ProgramLogin(g_data_in, out g_data_out, out g_Txterror) == 1)
                 throw new COMException(g_Txterror);
@@ -41,12 +41,12 @@ namespace KNmFenvanorBD
 
         }
 
-        public void Set_Appserver(string valueA, string valueB)
+        public void Set_Appserver(string pStServidor, string pStPuerto)
         {
-            g_valueA = valueA;
-            g_valueB = valueB;
+            g_servidor = pStServidor;
+            g_puerto = pStPuerto;
 
-            com = new ServiceWrapper<IKNmFenvanorWCF>(valueA, valueB).Channel;
+            com = new ServiceWrapper<IKNmFenvanorWCF>(pStServidor, pStPuerto).Channel;
         }
 
         private void OnChannelFaulted(Object sender, EventArgs e)

@@ -7,10 +7,9 @@ namespace KactusDiscovery
     {
         public T Channel { get; private set; }
 
-        // valueA: host del servidor de aplicaciones Kactus, valueB: su puerto
-        public ServiceWrapper(string valueA, string valueB)
+        public ServiceWrapper(string pStServidor, string pStPuerto)
         {
-            EndpointAddress direccion = new EndpointAddress("net.tcp://" + valueA + ":" + valueB + "/" + typeof(T).Name);
+            EndpointAddress direccion = new EndpointAddress("net.tcp://" + pStServidor + ":" + pStPuerto + "/" + typeof(T).Name);
             ChannelFactory<T> fabrica = new ChannelFactory<T>(new NetTcpBinding(SecurityMode.Transport), direccion);
             Channel = fabrica.CreateChannel();
         }
