@@ -313,9 +313,8 @@ namespace KNmFenvanorBD
             try
             {
                 g_data_in = p_data_in;
-                object[] pDataIN = (object[])p_data_in;
                 object[] pDataOUT;
-                int result = com.ProgramLogin(pDataIN, out pDataOUT, out p_txtError);
+                int result = com.ProgramLogin((object[])p_data_in, out pDataOUT, out p_txtError);
                 p_data_out = pDataOUT;
                 return result;
 
@@ -446,9 +445,8 @@ namespace KNmFenvanorBD
         {
             try
             {
-                object[] pArrayPrograma = (object[])pArrPrograma;
                 object[] pData;
-                com.BuscarPathProgramaArreglo(pArrayPrograma, pStParams, pStTipUsua, pStCodUsua, out pData);
+                com.BuscarPathProgramaArreglo((object[])pArrPrograma, pStParams, pStTipUsua, pStCodUsua, out pData);
                 pDataOUT = pData;
 
             }
@@ -477,9 +475,7 @@ namespace KNmFenvanorBD
         {
             try
             {
-                object[] pData = (object[])pDataIN;
-                int result = com.GenerarRMT(pData);
-                return result;
+                return com.GenerarRMT((object[])pDataIN);
 
             }
             catch (FaultException exFault)
@@ -507,8 +503,7 @@ namespace KNmFenvanorBD
         {
             try
             {
-                object[] pData = (object[])pDataIN;
-                com.AsignaEmpresa(pData);
+                com.AsignaEmpresa((object[])pDataIN);
 
             }
             catch (FaultException exFault)
@@ -536,9 +531,8 @@ namespace KNmFenvanorBD
         {
             try
             {
-                object[] pData = (object[])pDataIN;
                 object[] pDataSalida;
-                int result = com.EjecutarSQL(pData, out pDataSalida, out pStError);
+                int result = com.EjecutarSQL((object[])pDataIN, out pDataSalida, out pStError);
                 pDataOUT = pDataSalida;
                 return result;
 
@@ -552,18 +546,16 @@ namespace KNmFenvanorBD
             catch (CommunicationException)
             {
                 InicializaServer();
-                object[] pData = (object[])pDataIN;
                 object[] pDataSalida;
-                int result = com.EjecutarSQL(pData, out pDataSalida, out pStError);
+                int result = com.EjecutarSQL((object[])pDataIN, out pDataSalida, out pStError);
                 pDataOUT = pDataSalida;
                 return result;
             }
             catch (TimeoutException)
             {
                 InicializaServer();
-                object[] pData = (object[])pDataIN;
                 object[] pDataSalida;
-                int result = com.EjecutarSQL(pData, out pDataSalida, out pStError);
+                int result = com.EjecutarSQL((object[])pDataIN, out pDataSalida, out pStError);
                 pDataOUT = pDataSalida;
                 return result;
             }
